@@ -50,7 +50,7 @@ namespace XboxMathGames
         }
         public void Draw(SpriteBatch spriteBatch, MathGame mathGame)
         {
-            spriteBatch.Draw(Font == null ? null : null as Texture2D, Vector2.Zero, Color.White);
+            spriteBatch.DrawString(Font, Text, CurrentLocation, CurrentColour);
         }
     }
 

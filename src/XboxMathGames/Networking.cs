@@ -319,8 +319,8 @@ namespace XboxMathGames
             }
 
             // Send the combined data for all players to every client.
-            LocalNetworkGamer gamer = (LocalNetworkGamer)networkSession.Host;
-            gamer.SendData(packetWriter, SendDataOptions.InOrder);
+            LocalNetworkGamer host = (LocalNetworkGamer)networkSession.Host;
+            host.SendData(packetWriter, SendDataOptions.InOrder);
         }
 
         private void Write(PacketWriter packetWriter, Rectangle rectangle)

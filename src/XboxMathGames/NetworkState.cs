@@ -1,0 +1,9 @@
+namespace XboxMathGames
+{
+    public enum NetworkState
+    {
+        Titlescreen,
+        Play,
+        Off
+    }
+}

@@ -1,0 +1,8 @@
+namespace XboxMathGames
+{
+    public enum SpecialButtons
+    {
+        Music,
+        Other
+    }
+}
