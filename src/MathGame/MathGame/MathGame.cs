@@ -400,11 +400,8 @@ namespace XboxMathGames
 
 
 
-            if (gameState != GameState.FrontScreen)
-            {
                 OldPad = CurrentPad;
                 CurrentPad = GamePad.GetState(menuPlayerControl);
-            }
 
             if (gameState != GameState.Play)
             {
