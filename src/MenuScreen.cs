@@ -25,9 +25,9 @@ namespace XboxMathGames
             for (int i = 0; i < 4; i++)
                 Buttons[0][i] = new Button(0, i, mathGame);
 
-            Buttons[1] = new Button[1];
+            Buttons[1] = new Button[2];
             //Fill Select Difficulty
-            for (int i = 0; i < 1; i++)
+            for (int i = 0; i < 2; i++)
                 Buttons[1][i] = new Button(1, i, mathGame);
 
             Buttons[2] = new Button[3];

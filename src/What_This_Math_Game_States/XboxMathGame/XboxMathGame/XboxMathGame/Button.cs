@@ -348,6 +348,16 @@ namespace XboxMathGames
                                 }
                                 break;
                             #endregion
+
+                            #region Network
+                            case (1):
+                                if (mathGame.CurrentPad.Buttons.A == ButtonState.Released &&
+                                    mathGame.OldPad.Buttons.A == ButtonState.Pressed)
+                                {
+                                    mathGame.gameState = GameState.Networking;
+                                }
+                                break;
+                            #endregion
                         }
                         break;
                     #endregion

@@ -95,6 +95,7 @@ namespace XboxMathGames
         {
             this.ID = id;
             this.Gamer = gamer;
+            this.isPlaying = true;
 
             this.AnswerTab = new AnswerTab(this.ID);
 
@@ -104,6 +105,7 @@ namespace XboxMathGames
             if (gamer.IsLocal)
             {
                 this.isLocal = true;
+                this.Stats = ((Player)((LocalNetworkGamer)gamer).SignedInGamer.Tag).Stats;
             }
             else
             {
