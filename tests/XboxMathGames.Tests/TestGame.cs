@@ -13,7 +13,7 @@ namespace XboxMathGames.Tests
     /// The real game, run frame by frame, with SDL virtual controllers for its players
     /// and a save folder of its own.
     /// </summary>
-    public class TestGame : MathGame
+    public partial class TestGame : MathGame
     {
         // SDL's button numbers
         public const int A = 0, B = 1, X = 2, Y = 3, Back = 4, Start = 6, LB = 9, RB = 10, Up = 11, Down = 12, Left = 13, Right = 14;
@@ -71,10 +71,44 @@ namespace XboxMathGames.Tests
             Draw(new GameTime(total, elapsed));
         }
 
+        /// <summary>Lets the given game time pass, a tenth of a second a frame.</summary>
+        public void Wait(double milliseconds)
+        {
+            for (; milliseconds > 0; milliseconds -= 100)
+                Advance(Math.Min(100, milliseconds));
+        }
+
+        /// <summary>The controller buttons of the four answers, left to right.</summary>
+        public static readonly int[] AnswerButtons = { X, A, Y, B };
+
+        /// <summary>Once the answers show, each player in turn presses the button of their choice (-1: none).</summary>
+        public void Answer(params int[] choices)
+        {
+            while (!playScreen.areAnswersDisplayed)
+                Wait(100);
+            for (int i = 0; i < choices.Length; i++)
+            {
+                if (choices[i] >= 0)
+                {
+                    Hold(AnswerButtons[choices[i]], (PlayerIndex)i);
+                    Advance(100);
+                    Release(AnswerButtons[choices[i]], (PlayerIndex)i);
+                }
+            }
+        }
+
+        /// <summary>Lets the question run out and the next one (or the round stats) come.</summary>
+        public void NextQuestion()
+        {
+            int question = playScreen.questionNumber;
+            while (playScreen.questionNumber == question && !playScreen.gameStats.isActive)
+                Wait(100);
+        }
+
         public void Hold(int button, PlayerIndex player = PlayerIndex.One)
         {
             SDL_JoystickSetVirtualButton(pads[(int)player], button, 1);
-            Frames(2);
+            Frames(1);
         }
 
         public void Release(int button, PlayerIndex player = PlayerIndex.One)
