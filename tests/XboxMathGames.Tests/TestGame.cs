@@ -71,11 +71,11 @@ namespace XboxMathGames.Tests
             Draw(new GameTime(total, elapsed));
         }
 
-        /// <summary>Lets the given game time pass, a tenth of a second a frame.</summary>
+        /// <summary>Lets the given game time pass, a quarter of a second a frame.</summary>
         public void Wait(double milliseconds)
         {
-            for (; milliseconds > 0; milliseconds -= 100)
-                Advance(Math.Min(100, milliseconds));
+            for (; milliseconds > 0; milliseconds -= 250)
+                Advance(Math.Min(250, milliseconds));
         }
 
         /// <summary>The controller buttons of the four answers, left to right.</summary>
@@ -85,7 +85,7 @@ namespace XboxMathGames.Tests
         public void Answer(params int[] choices)
         {
             while (!playScreen.areAnswersDisplayed)
-                Wait(100);
+                Wait(250);
             for (int i = 0; i < choices.Length; i++)
             {
                 if (choices[i] >= 0)
@@ -102,7 +102,7 @@ namespace XboxMathGames.Tests
         {
             int question = playScreen.questionNumber;
             while (playScreen.questionNumber == question && !playScreen.gameStats.isActive)
-                Wait(100);
+                Wait(250);
         }
 
         public void Hold(int button, PlayerIndex player = PlayerIndex.One)
@@ -130,6 +130,12 @@ namespace XboxMathGames.Tests
             Press(Start);
             Frames(2);
             return this;
+        }
+
+        /// <summary>A private field of the game's code, for what only the screen shows.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         protected override void Dispose(bool disposing)
