@@ -141,8 +141,9 @@ namespace Microsoft.Xna.Framework.Net
 
     public class AvailableNetworkSession
     {
-        internal AvailableNetworkSession(NetworkSession.SharedSession shared) { Shared = shared; }
+        internal AvailableNetworkSession(NetworkSession.SharedSession shared, int maxLocalGamers) { Shared = shared; MaxLocalGamers = maxLocalGamers; }
         internal NetworkSession.SharedSession Shared { get; private set; }
+        internal int MaxLocalGamers { get; private set; }
         public string HostGamertag { get { return Shared.Members[0].SignedInGamer.Gamertag; } }
         public int CurrentGamerCount { get { return Shared.Members.Count; } }
     }
@@ -164,16 +165,16 @@ namespace Microsoft.Xna.Framework.Net
             public readonly List<NetworkSession> Views = new List<NetworkSession>();
             public NetworkSessionState State = NetworkSessionState.Lobby;
             public int MaxGamers;
-            public int MaxLocalGamers;
             byte nextId;
 
-            public void Add(NetworkSession view)
+            /// <summary>A console's view joins with up to maxLocalGamers of its signed-in gamers.</summary>
+            public void Add(NetworkSession view, int maxLocalGamers)
             {
                 Views.Add(view);
                 int local = 0;
                 foreach (SignedInGamer gamer in Gamer.SignedInGamers)
                 {
-                    if (local == MaxLocalGamers || Members.Count == MaxGamers)
+                    if (local == maxLocalGamers || Members.Count == MaxGamers)
                         break;
                     SessionMember member = new SessionMember { Id = nextId++, SignedInGamer = gamer };
                     Members.Add(member);
@@ -201,12 +202,12 @@ namespace Microsoft.Xna.Framework.Net
         readonly List<NetworkGamer> pending = new List<NetworkGamer>();
         bool ended;
 
-        NetworkSession(SharedSession shared)
+        NetworkSession(SharedSession shared, int maxLocalGamers)
         {
             Shared = shared;
             AllGamers = new GamerCollection<NetworkGamer>(allGamers);
             LocalGamers = new GamerCollection<LocalNetworkGamer>(localGamers);
-            shared.Add(this);
+            shared.Add(this, maxLocalGamers);
         }
 
         public event EventHandler<GamerJoinedEventArgs> GamerJoined;
@@ -228,8 +229,8 @@ namespace Microsoft.Xna.Framework.Net
         public static IAsyncResult BeginCreate(NetworkSessionType sessionType, int maxLocalGamers, int maxGamers,
             int privateGamerSlots, NetworkSessionProperties sessionProperties, AsyncCallback callback, object asyncState)
         {
-            SharedSession shared = new SharedSession { MaxGamers = maxGamers, MaxLocalGamers = maxLocalGamers };
-            CreateResult result = new CreateResult(new NetworkSession(shared), asyncState);
+            SharedSession shared = new SharedSession { MaxGamers = maxGamers };
+            CreateResult result = new CreateResult(new NetworkSession(shared, maxLocalGamers), asyncState);
             sessions.Add(shared);
             if (callback != null)
                 callback(result);
@@ -247,13 +248,13 @@ namespace Microsoft.Xna.Framework.Net
             List<AvailableNetworkSession> found = new List<AvailableNetworkSession>();
             foreach (SharedSession shared in sessions)
                 if (shared.State == NetworkSessionState.Lobby && shared.Members.Count < shared.MaxGamers)
-                    found.Add(new AvailableNetworkSession(shared));
+                    found.Add(new AvailableNetworkSession(shared, maxLocalGamers));
             return new AvailableNetworkSessionCollection(found);
         }
 
         public static NetworkSession Join(AvailableNetworkSession availableSession)
         {
-            return new NetworkSession(availableSession.Shared);
+            return new NetworkSession(availableSession.Shared, availableSession.MaxLocalGamers);
         }
 
         public NetworkGamer FindGamerById(byte gamerId)
