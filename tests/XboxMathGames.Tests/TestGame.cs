@@ -13,7 +13,7 @@ namespace XboxMathGames.Tests
     /// The real game, run frame by frame, with SDL virtual controllers for its players
     /// and a save folder of its own.
     /// </summary>
-    public partial class TestGame : MathGame
+    public class TestGame : MathGame
     {
         // SDL's button numbers
         public const int A = 0, B = 1, X = 2, Y = 3, Back = 4, Start = 6, LB = 9, RB = 10, Up = 11, Down = 12, Left = 13, Right = 14;
