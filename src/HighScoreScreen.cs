@@ -67,7 +67,7 @@ namespace XboxMathGames
             //Moves between pages on the list (30->40, 40->30, etc)
             if (mathGame.CurrentPad.ThumbSticks.Left.Y < -0.2f && mathGame.OldPad.ThumbSticks.Left.Y >= -0.2f || (mathGame.CurrentPad.DPad.Down == ButtonState.Pressed && mathGame.OldPad.DPad.Down == ButtonState.Released))
             {
-                if (pageIndex < (mScores.getFullListSize(list) / 10)-1) //Checks to see if this player has played enough to warrant pages
+                if (pageIndex < (mScores.getFullListSize(list) + 9) / 10 - 1) //Checks to see if this player has played enough to warrant pages
                 {
                     pageIndex++;
                     mScores.fillPageFromFullList(list, pageIndex, page); //Fills next page

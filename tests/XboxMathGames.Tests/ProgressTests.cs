@@ -25,19 +25,20 @@ namespace XboxMathGames.Tests
         {
             using (TestGame game = new TestGame().Boot().ToMenu())
             {
-                for (int i = 1; i <= 20; i++)
+                for (int i = 1; i <= 15; i++)
                     game.mScores.addEntry(1, new TopScoreEntry("Gamer " + i, i * 100), game.mSyncManager);
-                game.mScores.addEntry(1, new TopScoreEntry("Gamer 20", 50), game.mSyncManager);
+                game.mScores.addEntry(1, new TopScoreEntry("Gamer 15", 50), game.mSyncManager);
                 Open(game, 1, 0);
                 Assert.Equal(GameState.ScoreScreen, game.gameState);
                 TopScoreEntry[] page = TestGame.Field<TopScoreEntry[]>(game.scoreScreen, "page");
-                Assert.Equal("Gamer 20", page[0].Gamertag);
-                Assert.Equal(2000, page[0].Score);
+                Assert.Equal("Gamer 15", page[0].Gamertag);
+                Assert.Equal(1500, page[0].Score);
                 Assert.Equal(10, page[9].RankAtLastPageFill);
 
                 game.Press(TestGame.Down);
                 Assert.Equal(11, page[0].RankAtLastPageFill);
-                Assert.Equal("Gamer 1", page[9].Gamertag);
+                Assert.Equal("Gamer 1", page[4].Gamertag);
+                Assert.Null(page[5]);
                 game.Press(TestGame.Down);
                 Assert.Equal(11, page[0].RankAtLastPageFill);
                 game.Press(TestGame.Up);
