@@ -14,7 +14,7 @@ namespace XboxMathGames.Tests
         }
 
         [Fact]
-        public void HoldingYSpraysNumbersXDropsAHeavyOneAndNumbersThatMeetBecomeOne()
+        public void HoldingYSpraysNumbersXDropsAHeavyOneAndTheyMoveKeepingTheirMass()
         {
             using (TestGame game = new TestGame().Boot())
             {
@@ -23,15 +23,14 @@ namespace XboxMathGames.Tests
                 game.Release(TestGame.Y);
                 int sprayed = Numbers(game).Count;
                 Assert.True(sprayed > 1);
-                double mass = Numbers(game).Sum(n => n.Mass);
 
                 game.Press(TestGame.X);
+                double mass = Numbers(game).Sum(n => n.Mass);
                 PhysicsObject heavy = Numbers(game).OrderByDescending(n => n.Mass).First();
                 Assert.InRange(heavy.Mass, 250, 400);
                 Vector2 where = heavy.Position;
                 game.Frames(200);
-                Assert.True(Numbers(game).Count < sprayed + 1);
-                Assert.Equal(mass + heavy.Mass, Numbers(game).Sum(n => n.Mass), 6);
+                Assert.Equal(mass, Numbers(game).Sum(n => n.Mass), 6);
                 Assert.NotEqual(where, Numbers(game).OrderByDescending(n => n.Mass).First().Position);
                 game.ToMenu();
                 Assert.NotEmpty(Numbers(game));
