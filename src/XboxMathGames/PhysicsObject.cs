@@ -12,10 +12,12 @@ namespace XboxMathGames
         public float Direction;
         public Vector2 Position;
         public SpriteFont Font;
+        private Vector2 size;
 
         public PhysicsObject(double mass, double speed, float direction, Vector2 position, SpriteFont font)
         {
             Mass = mass; Speed = speed; Direction = direction; Position = position; Font = font;
+            size = Font.MeasureString(Text);
         }
 
         public string Text
@@ -25,11 +27,7 @@ namespace XboxMathGames
 
         public Rectangle Location
         {
-            get
-            {
-                Vector2 size = Font.MeasureString(Text);
-                return new Rectangle((int)Position.X, (int)Position.Y, (int)size.X, (int)size.Y);
-            }
+            get { return new Rectangle((int)Position.X, (int)Position.Y, (int)size.X, (int)size.Y); }
         }
 
         public void Update(MathGame mathGame)
