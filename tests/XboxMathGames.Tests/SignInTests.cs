@@ -69,6 +69,16 @@ namespace XboxMathGames.Tests
                 Assert.Equal(GameState.FrontScreen, game.gameState);
                 Assert.Equal(1, game.playScreen.playersCount);
                 Assert.Equal("Player Three", game.playScreen.players[0].Gamer.Gamertag);
+
+                game.Press(TestGame.Start, PlayerIndex.Three);
+                SignedInGamer.SignOut(PlayerIndex.Three);
+                game.Frames(1);
+                Assert.Equal(GameState.FrontScreen, game.gameState);
+                Assert.Equal(0, game.playScreen.playersCount);
+                game.Press(TestGame.Start);
+                Assert.Equal("Player One", game.playScreen.players[0].Gamer.Gamertag);
+                game.ToMenu();
+                Assert.Equal(GameState.Menu, game.gameState);
             }
         }
 

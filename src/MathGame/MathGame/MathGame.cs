@@ -176,6 +176,7 @@ namespace XboxMathGames
                 networker = new Networking();
                 gameState = GameState.FrontScreen;
                 playScreen = new PlayScreen();
+                playScreen.players = new Player[4];
                 statScreen = new StatScreen();
                 awardmentScreen = new AwardmentScreen();
                 menuScreen = null;
