@@ -113,14 +113,14 @@ namespace XboxMathGames
                         {
                             if(mathGame.playScreen.IdFromController(i) != 4 && Gamer.SignedInGamers.Contains(mathGame.playScreen.players[mathGame.playScreen.IdFromController(i)].Gamer))
                                 mathGame.playScreen.players[mathGame.playScreen.IdFromController(i)].isPlaying = true;
-                            else
+                            else if (!Guide.IsVisible)
                                 Guide.ShowSignIn(1, false);
                         }
                         if (GamePad.GetState(i).Buttons.Y == ButtonState.Pressed)
                         {
                             if (mathGame.playScreen.IdFromController(i) != 4 && Gamer.SignedInGamers.Contains(mathGame.playScreen.players[mathGame.playScreen.IdFromController(i)].Gamer))
                                 mathGame.playScreen.players[mathGame.playScreen.IdFromController(i)].isPlaying = false;
-                            else
+                            else if (!Guide.IsVisible)
                                 Guide.ShowSignIn(1, false);
                         }
 

@@ -53,7 +53,7 @@ namespace EasyStorage
     public abstract class SaveDevice : GameComponent, IAsyncSaveDevice
     {
         string root;
-        bool promptPending;
+        int promptFrames;
 
         protected SaveDevice() : base(null)
         {
@@ -68,17 +68,16 @@ namespace EasyStorage
             get { return root != null; }
         }
 
-        /// <summary>Asks for a device; it is chosen at the next Update.</summary>
+        /// <summary>Asks for a device; the selector is open for a frame, then the device is chosen.</summary>
         public void PromptForDevice()
         {
-            promptPending = true;
+            promptFrames = 2;
         }
 
         public override void Update(GameTime gameTime)
         {
-            if (promptPending)
+            if (promptFrames > 0 && --promptFrames == 0)
             {
-                promptPending = false;
                 string folder = Environment.GetEnvironmentVariable("XBOXMATH_SAVES");
                 if (string.IsNullOrEmpty(folder))
                     folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "XboxMathGames");

@@ -79,11 +79,6 @@ namespace Microsoft.Xna.Framework.GamerServices
             }
         }
 
-        internal static bool IsSignInPending
-        {
-            get { return pending.Count > 0; }
-        }
-
         /// <summary>Signs the next profile that is not signed in onto the next free controller.</summary>
         internal static void SignInNext()
         {
@@ -120,6 +115,7 @@ namespace Microsoft.Xna.Framework.GamerServices
             SignedIn = null;
             SignedOut = null;
             pending.Clear();
+            Guide.FramesOpen = 0;
             SignedInList.Clear();
             SignInNext();
         }
@@ -147,6 +143,8 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public override void Update(GameTime gameTime)
         {
+            if (Guide.IsVisible && --Guide.FramesOpen == 0)
+                SignedInGamer.SignInNext();
             SignedInGamer.RaisePending();
             base.Update(gameTime);
         }
@@ -168,11 +166,24 @@ namespace Microsoft.Xna.Framework.GamerServices
             get { return simulateTrialMode; }
         }
 
-        /// <summary>Signs the next profile in; like the Guide, it takes no new request until that one is done.</summary>
+        /// <summary>Frames left until the open sign-in pane signs the next profile in and closes.</summary>
+        internal static int FramesOpen;
+
+        public static bool IsVisible
+        {
+            get { return FramesOpen > 0; }
+        }
+
+        /// <summary>Opens the sign-in pane, which picks the next profile a frame later; like the Guide, it throws while open.</summary>
         public static void ShowSignIn(int paneCount, bool onlineOnly)
         {
-            if (!SignedInGamer.IsSignInPending)
-                SignedInGamer.SignInNext();
+            if (IsVisible)
+                throw new GuideAlreadyVisibleException();
+            FramesOpen = 2;
         }
+    }
+
+    public class GuideAlreadyVisibleException : Exception
+    {
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
@@ -14,7 +15,11 @@ namespace XboxMathGames.Tests
             {
                 Assert.Equal("Player One", game.playScreen.players[0].Gamer.Gamertag);
                 Assert.True(game.playScreen.players[0].avatarDescription.IsValid);
-                game.ToMenu();
+                // Start held while the device is chosen opens the menu once
+                game.Hold(TestGame.Start);
+                game.Frames(3);
+                game.Release(TestGame.Start);
+                Assert.Single(game.Components.OfType<EasyStorage.SharedSaveDevice>());
                 Assert.Equal(GameState.Menu, game.gameState);
                 Assert.Equal(MenuMode.Main, game.menuScreen.Mode);
                 Assert.Equal(new[] { "Play", "Progress", "Help", "Exit" }, System.Array.ConvertAll(game.menuScreen.Buttons[0], b => b.Text));
@@ -43,7 +48,10 @@ namespace XboxMathGames.Tests
             using (TestGame game = new TestGame().Boot(2).ToMenu())
             {
                 game.Press(TestGame.A);
-                game.Press(TestGame.A, PlayerIndex.Two);
+                // A held on the Play menu while the sign-in pane is open
+                game.Hold(TestGame.A, PlayerIndex.Two);
+                game.Frames(2);
+                game.Release(TestGame.A, PlayerIndex.Two);
                 Assert.Equal(GameState.FrontScreen, game.gameState);
                 Assert.Null(game.menuScreen);
                 Assert.Equal(new[] { "Player One", "Player Two" }, new[] { game.playScreen.players[0].Gamer.Gamertag, game.playScreen.players[1].Gamer.Gamertag });
@@ -79,6 +87,31 @@ namespace XboxMathGames.Tests
                 Assert.Equal("Player One", game.playScreen.players[0].Gamer.Gamertag);
                 game.ToMenu();
                 Assert.Equal(GameState.Menu, game.gameState);
+            }
+        }
+
+        [Fact]
+        public void AtTheFrontScreenEachSignedInGamerHasOnePlayerWhoeverSignsOutOrBackIn()
+        {
+            using (TestGame game = new TestGame().Boot(3))
+            {
+                game.Press(TestGame.Start, PlayerIndex.Two);
+                for (int i = 0; i < 3; i++)
+                {
+                    SignedInGamer.SignOut(PlayerIndex.Two);
+                    game.Frames(1);
+                    game.Press(TestGame.Start, PlayerIndex.Three); // signs Player Two back in on the free controller Two
+                }
+                Assert.Equal(2, game.playScreen.playersCount);
+                Assert.Equal(PlayerIndex.Two, game.playScreen.players[1].PlayerIndex);
+
+                SignedInGamer.SignOut(PlayerIndex.One);
+                game.Frames(1);
+                Assert.Equal("Player Two", game.playScreen.players[0].Gamer.Gamertag);
+                Assert.Same(game.playScreen.players[0], game.playScreen.players[0].Gamer.Tag);
+                SignedInGamer.SignOut(PlayerIndex.Two);
+                game.Frames(1);
+                Assert.Equal(0, game.playScreen.playersCount);
             }
         }
 

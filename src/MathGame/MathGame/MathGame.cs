@@ -70,6 +70,8 @@ namespace XboxMathGames
 
         public GamePadState CurrentPad;
         public GamePadState OldPad;
+        //Each controller's state at the last front screen frame, so that holding Start acts once
+        GamePadState[] OldFrontPads = new GamePadState[4];
        
         public IAsyncSaveDevice saveDevice;
 
@@ -163,14 +165,14 @@ namespace XboxMathGames
                 AvatarDescription.BeginGetFromGamer(gamer, LoadGamer4Avatar, null);
             }
 
-            gamer.Tag = playScreen.players[(int)gamer.PlayerIndex];
+            gamer.Tag = playScreen.players[playScreen.playersCount - 1];
         }
 
-        //If the menu controlling gamer signs out, reset everything and return to the
-        //front screen; then mark every player whose gamer is no longer signed in as quit
+        //If no gamer controls the menus yet (front screen) or the menu controlling gamer signs out,
+        //reset everything and return to the front screen; then mark every player whose gamer is no longer signed in as quit
         void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)
         {
-            if( !Gamer.SignedInGamers.Contains(playScreen.players[playScreen.IdFromController(menuPlayerControl)].Gamer))
+            if( menuScreen == null || !Gamer.SignedInGamers.Contains(playScreen.players[playScreen.IdFromController(menuPlayerControl)].Gamer))
             {
                 //reset to the state of the first load
                 networker = new Networking();
@@ -548,7 +550,7 @@ namespace XboxMathGames
             {
                 for (PlayerIndex index = PlayerIndex.One; index <= PlayerIndex.Four; index++)
                 {
-                    if (GamePad.GetState(index).Buttons.Start == ButtonState.Pressed)
+                    if (GamePad.GetState(index).Buttons.Start == ButtonState.Pressed && OldFrontPads[(int)index].Buttons.Start == ButtonState.Released)
                     {
                         if (playScreen.IdFromController(index) != 4)
                         {
@@ -560,6 +562,7 @@ namespace XboxMathGames
                             Guide.ShowSignIn(0x1, false);
                         }
                     }
+                    OldFrontPads[(int)index] = GamePad.GetState(index);
                 }
             }
             #endregion
