@@ -14,7 +14,7 @@ namespace XboxMathGames.Tests
             game.ToMenu();
             game.Press(TestGame.A);
             game.Press(TestGame.A, PlayerIndex.Two);
-            game.Press(TestGame.Start);
+            game.Press(TestGame.A);
             for (int i = 0; i < difficultyButtonPresses; i++)
                 game.Press(TestGame.Down);
             game.Press(TestGame.A);

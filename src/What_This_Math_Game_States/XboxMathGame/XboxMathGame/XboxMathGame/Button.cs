@@ -341,8 +341,8 @@ namespace XboxMathGames
                         {
                             #region Local
                             case (0):
-                                if (mathGame.CurrentPad.Buttons.Start == ButtonState.Released &&
-                                    mathGame.OldPad.Buttons.Start == ButtonState.Pressed)
+                                if (mathGame.CurrentPad.Buttons.A == ButtonState.Released &&
+                                    mathGame.OldPad.Buttons.A == ButtonState.Pressed)
                                 {
                                     mathGame.menuScreen.Mode = MenuMode.Local;
                                 }
