@@ -33,6 +33,10 @@ namespace Microsoft.Xna.Framework.Net
     {
     }
 
+    public class NetworkSessionJoinException : Exception
+    {
+    }
+
     public class PacketWriter : BinaryWriter
     {
         public PacketWriter() : base(new MemoryStream()) { }
@@ -107,7 +111,7 @@ namespace Microsoft.Xna.Framework.Net
 
     public class LocalNetworkGamer : NetworkGamer
     {
-        readonly Queue<KeyValuePair<byte, byte[]>> inbox = new Queue<KeyValuePair<byte, byte[]>>();
+        readonly Queue<KeyValuePair<NetworkGamer, byte[]>> inbox = new Queue<KeyValuePair<NetworkGamer, byte[]>>();
 
         internal LocalNetworkGamer(SessionMember member, NetworkSession session) : base(member, session) { }
 
@@ -125,16 +129,17 @@ namespace Microsoft.Xna.Framework.Net
             Session.Shared.Deliver(data.TakePacket(), Id, recipient.Member);
         }
 
-        internal void Receive(byte sender, byte[] packet)
+        /// <summary>A packet and its sender, who stays its sender if they leave before it is read.</summary>
+        internal void Receive(NetworkGamer sender, byte[] packet)
         {
-            inbox.Enqueue(new KeyValuePair<byte, byte[]>(sender, packet));
+            inbox.Enqueue(new KeyValuePair<NetworkGamer, byte[]>(sender, packet));
         }
 
         public int ReceiveData(PacketReader data, out NetworkGamer sender)
         {
-            KeyValuePair<byte, byte[]> packet = inbox.Dequeue();
+            KeyValuePair<NetworkGamer, byte[]> packet = inbox.Dequeue();
             data.Fill(packet.Value);
-            sender = Session.FindGamerById(packet.Key);
+            sender = packet.Key;
             return packet.Value.Length;
         }
     }
@@ -192,7 +197,7 @@ namespace Microsoft.Xna.Framework.Net
                 foreach (NetworkSession view in Views)
                     foreach (LocalNetworkGamer gamer in view.localGamers)
                         if (recipient == null || gamer.Member == recipient)
-                            gamer.Receive(sender, packet);
+                            gamer.Receive(view.FindGamerById(sender), packet);
             }
         }
 
@@ -254,7 +259,10 @@ namespace Microsoft.Xna.Framework.Net
 
         public static NetworkSession Join(AvailableNetworkSession availableSession)
         {
-            return new NetworkSession(availableSession.Shared, availableSession.MaxLocalGamers);
+            SharedSession shared = availableSession.Shared;
+            if (!sessions.Contains(shared) || shared.State != NetworkSessionState.Lobby || shared.Members.Count >= shared.MaxGamers)
+                throw new NetworkSessionJoinException();
+            return new NetworkSession(shared, availableSession.MaxLocalGamers);
         }
 
         public NetworkGamer FindGamerById(byte gamerId)

@@ -353,6 +353,10 @@ namespace XboxMathGames
                 {
                     byte clientPlayer = packetReader.ReadByte();
                     NetworkGamer client = networkSession.FindGamerById(clientPlayer);
+                    if (client == null)
+                    {
+                        continue;
+                    }
                     Player player = client.Tag as Player;
 
                     player.Choice = packetReader.ReadInt32();
@@ -555,6 +559,7 @@ namespace XboxMathGames
         {
             networkSession.Dispose();
             networkSession = null;
+            networkState = NetworkState.Titlescreen;
         }
         #endregion
 
@@ -720,7 +725,7 @@ namespace XboxMathGames
                         playerInfo = (Player)gamer.Tag;
                     }
 
-                    if (playerInfo.Initialised != true && gamer.Tag != null)
+                    if (gamer.Tag != null && playerInfo.Initialised != true)
                     {
                         playerInfo.Initialise(playerInfo.ID);
                         gamer.Tag = playScreen.players[playerInfo.ID];
@@ -813,8 +818,15 @@ namespace XboxMathGames
                     playScreen = new PlayScreen();
                     playScreen.players = new Player[4];
 
-                    networkSession = NetworkSession.Join(availableSessions[selectedSessionIndex]);
-                    HookSessionEvents();
+                    try
+                    {
+                        networkSession = NetworkSession.Join(availableSessions[selectedSessionIndex]);
+                        HookSessionEvents();
+                    }
+                    // the session filled up or closed since the search: back to the title menu
+                    catch (NetworkSessionJoinException)
+                    {
+                    }
 
                     availableSessions.Dispose();
                     availableSessions = null;

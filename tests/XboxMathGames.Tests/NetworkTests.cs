@@ -85,6 +85,28 @@ namespace XboxMathGames.Tests
         }
 
         [Fact]
+        public void AGamerWhoAnswersAndLeavesBeforeTheHostReadsItLeavesTheMatchRunning()
+        {
+            using (TestGame game = OpenNetworkScreen(new TestGame().Boot(2)))
+            {
+                game.Press(TestGame.Y);
+                NetworkSession client = NetworkSession.Join(NetworkSession.Find(NetworkSessionType.PlayerMatch, 1, null)[0]);
+                client.Update();
+                game.Frames(2);
+                client.LocalGamers[0].IsReady = true;
+                game.Press(TestGame.RB);
+                Assert.Equal(NetworkState.Play, game.networker.networkState);
+                PacketWriter answer = new PacketWriter();
+                answer.Write(client.LocalGamers[0].Id);
+                answer.Write(1);
+                client.LocalGamers[0].SendData(answer, SendDataOptions.InOrder, client.Host);
+                client.Dispose();
+                game.Frames(2);
+                Assert.Equal(2, game.networker.networkSession.AllGamers.Count);
+            }
+        }
+
+        [Fact]
         public void SearchListsTheOpenSessionsAndAJoinsTheChosenOne()
         {
             using (TestGame game = OpenNetworkScreen(new TestGame().Boot(2)))
@@ -94,8 +116,17 @@ namespace XboxMathGames.Tests
                 game.Press(TestGame.B);
                 Assert.Null(game.networker.availableSessions);
 
-                // another console opens a session
+                // another console opens a session and closes it before this one joins
                 NetworkSession other = NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.PlayerMatch, 1, 4, 0, null, null, null));
+                other.Update();
+                game.Press(TestGame.X);
+                other.Dispose();
+                game.Press(TestGame.A);
+                Assert.Null(game.networker.networkSession);
+                Assert.Null(game.networker.availableSessions);
+
+                // it opens one again
+                other = NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.PlayerMatch, 1, 4, 0, null, null, null));
                 other.Update();
                 game.Press(TestGame.X);
                 Assert.Equal("Player One", game.networker.availableSessions[0].HostGamertag);
@@ -106,7 +137,18 @@ namespace XboxMathGames.Tests
                 Assert.Equal(3, game.networker.networkSession.AllGamers.Count);
                 game.Press(TestGame.B);
                 Assert.Null(game.networker.networkSession);
+
+                // joined again, the match starts and its host leaves: back to the title menu
+                game.Press(TestGame.X);
+                game.Press(TestGame.A);
+                game.Press(TestGame.RB);
+                other.StartGame();
+                game.Frames(2);
+                Assert.Equal(NetworkState.Play, game.networker.networkState);
                 other.Dispose();
+                game.Frames(2);
+                Assert.Equal(NetworkState.Titlescreen, game.networker.networkState);
+                Assert.Null(game.networker.networkSession);
             }
         }
     }
