@@ -78,7 +78,6 @@ namespace XboxMathGames
                 {
                     if (Global.SaveDevice.IsReady)
                     {
-                        needSaving = false;
                         Global.SaveDevice.SaveAsync
                             (Global.containerName,
                             Global.fileName_awardments,
@@ -90,6 +89,7 @@ namespace XboxMathGames
                                     writer.Close();
                                 }
                             });
+                        needSaving = false;
                     }
                 }
                 catch

@@ -48,6 +48,7 @@ namespace XboxMathGames
                 if (list > 0) //Checks to see if list is positive in order to prevent it from going into the negatives
                 {
                     list--;
+                    pageIndex = 0;
                     mathGame.soundBank.PlayCue("LeaderboardScrollSideways");
                 }
                 needsRefresh = true;
@@ -59,6 +60,7 @@ namespace XboxMathGames
                     (mathGame.playScreen.players[0].Gamer.Gamertag == "PriroTroStudios" || mathGame.playScreen.players[0].Gamer.Gamertag == "DevTester One" || mathGame.playScreen.players[0].Gamer.Gamertag == "DevTester2")) //Checks to see if player is the developer in order to provide secret statistics and prevent it from going past the last list
                 {
                     list++;
+                    pageIndex = 0;
                     mathGame.soundBank.PlayCue("LeaderboardScrollSideways");
                 }
                 needsRefresh = true;

@@ -96,7 +96,6 @@ namespace XboxMathGames
                 {
                     if (Global.SaveDevice.IsReady)
                     {
-                        needSaving = false;
                         Global.SaveDevice.SaveAsync
                             (Global.containerName,
                             Global.fileName_statistics,
@@ -108,6 +107,7 @@ namespace XboxMathGames
                                     writer.Close();
                                 }
                             });
+                        needSaving = false;
                     }
                 }
                 catch

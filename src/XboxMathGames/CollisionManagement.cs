@@ -107,9 +107,10 @@ namespace XboxMathGames
 
             float new_time = 100 - (float)(((a_momentum + b_momentum) / new_momentum) * 100);
 
+            mathGame.collisionsound = mathGame.soundBank.GetCue("Collision");
             mathGame.collisionsound.SetVariable("Pitch", new_time);
 
-            mathGame.soundBank.PlayCue("Collision");
+            mathGame.collisionsound.Play();
          
         }       
     }

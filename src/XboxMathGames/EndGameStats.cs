@@ -70,10 +70,16 @@ namespace XboxMathGames
                 for (int a = 0; a < playScreen.playersCount; a++)
                 {
                     int number = scoresList.IndexOf(playScreen.players[a].Score);
+                    //tied players share a rank but each stands in a place of their own
+                    int place = number;
+                    for (int b = 0; b < a; b++)
+                    {
+                        if (playScreen.players[b].Score == playScreen.players[a].Score) place++;
+                    }
 
                     if (playScreen.players[a].avatarDescription != null && playScreen.players[a].avatarDescription.IsValid)
                     {
-                        playScreen.players[a].avatarRenderer.View = Matrix.CreateLookAt(new Vector3(1.5f - ((number+1) * 0.6f), 0.3f, 3.5f), new Vector3(1.5f - ((number + 1) * 0.6f), 0.3f, 0.0f), Vector3.Up);
+                        playScreen.players[a].avatarRenderer.View = Matrix.CreateLookAt(new Vector3(1.5f - ((place+1) * 0.6f), 0.3f, 3.5f), new Vector3(1.5f - ((place + 1) * 0.6f), 0.3f, 0.0f), Vector3.Up);
 
                         if (number == 0)
                         {

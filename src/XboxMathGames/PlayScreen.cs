@@ -145,7 +145,7 @@ namespace XboxMathGames
                                 {
                                     players[i].avatarAnimation = new AvatarAnimation(AvatarAnimationPreset.FemaleConfused);
                                 }
-                                if (players[i].Chain > 1 && players[i].Chain < 4)
+                                if (players[i].Chain > 0 && players[i].Chain < 4)
                                 {
                                     players[i].avatarAnimation = new AvatarAnimation(AvatarAnimationPreset.FemaleLaugh);
                                 }
@@ -910,7 +910,10 @@ namespace XboxMathGames
                     return GetAnswers(correctAnswer, otheranswers, tries + 1);
                 else
                 {
-                    newAnswer += rand.Next(3, 10);
+                    do
+                    {
+                        newAnswer += rand.Next(3, 10);
+                    } while (otheranswers.Contains(newAnswer) || newAnswer == correctAnswer);
                     return newAnswer;
                 }
             }

@@ -50,6 +50,7 @@ namespace XboxMathGames
                 {
                     Blends.RemoveAt(i);
                     BlendCount--;
+                    i--;
                 }
                 else
                 {
@@ -63,6 +64,7 @@ namespace XboxMathGames
                 {
                     Counts.RemoveAt(i);
                     CountCount--;
+                    i--;
                 }
                 else
                 {
