@@ -172,6 +172,12 @@ namespace Microsoft.Xna.Framework.Net
             public int MaxGamers;
             byte nextId;
 
+            /// <summary>In its lobby with a free place: listed by Find, joinable by Join.</summary>
+            public bool IsOpen
+            {
+                get { return State == NetworkSessionState.Lobby && Members.Count < MaxGamers; }
+            }
+
             /// <summary>A console's view joins with up to maxLocalGamers of its signed-in gamers.</summary>
             public void Add(NetworkSession view, int maxLocalGamers)
             {
@@ -252,7 +258,7 @@ namespace Microsoft.Xna.Framework.Net
         {
             List<AvailableNetworkSession> found = new List<AvailableNetworkSession>();
             foreach (SharedSession shared in sessions)
-                if (shared.State == NetworkSessionState.Lobby && shared.Members.Count < shared.MaxGamers)
+                if (shared.IsOpen)
                     found.Add(new AvailableNetworkSession(shared, maxLocalGamers));
             return new AvailableNetworkSessionCollection(found);
         }
@@ -260,7 +266,7 @@ namespace Microsoft.Xna.Framework.Net
         public static NetworkSession Join(AvailableNetworkSession availableSession)
         {
             SharedSession shared = availableSession.Shared;
-            if (!sessions.Contains(shared) || shared.State != NetworkSessionState.Lobby || shared.Members.Count >= shared.MaxGamers)
+            if (!sessions.Contains(shared) || !shared.IsOpen)
                 throw new NetworkSessionJoinException();
             return new NetworkSession(shared, availableSession.MaxLocalGamers);
         }
