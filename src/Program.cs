@@ -1,5 +1,6 @@
 namespace XboxMathGames
 {
+#if WINDOWS || XBOX
     static class Program
     {
         /// <summary>
@@ -13,4 +14,5 @@ namespace XboxMathGames
             }
         }
     }
+#endif
 }
