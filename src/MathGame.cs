@@ -331,45 +331,45 @@ namespace XboxMathGames
         protected override void LoadContent()
         {
             spriteBatch = new SpriteBatch(GraphicsDevice);
-            TimerFrame = Content.Load<Texture2D>("TimerFrame") as Texture2D;
-            TimerBarTexture = Content.Load<Texture2D>("TimerBar") as Texture2D;
-            AnswerChoice = Content.Load<Texture2D>("AnswerChoice") as Texture2D;
-            TimerEndPiece = Content.Load<Texture2D>("TimerEndPiece") as Texture2D;
-            TimerMarkers = Content.Load<Texture2D>("TimerMarkers") as Texture2D;
-            GameScreen = Content.Load<Texture2D>("GameScreen") as Texture2D;
-            ChainMarkers = Content.Load<Texture2D>("ChainMarkers") as Texture2D;
-            AnswerBox = Content.Load<Texture2D>("AnswerBox") as Texture2D;
-            Buttons = Content.Load<Texture2D>("Buttons") as Texture2D;
-            MenuBackground = Content.Load<Texture2D>("MenuBackground") as Texture2D;
+            TimerFrame = Content.Load<Texture2D>("TimerFrame");
+            TimerBarTexture = Content.Load<Texture2D>("TimerBar");
+            AnswerChoice = Content.Load<Texture2D>("AnswerChoice");
+            TimerEndPiece = Content.Load<Texture2D>("TimerEndPiece");
+            TimerMarkers = Content.Load<Texture2D>("TimerMarkers");
+            GameScreen = Content.Load<Texture2D>("GameScreen");
+            ChainMarkers = Content.Load<Texture2D>("ChainMarkers");
+            AnswerBox = Content.Load<Texture2D>("AnswerBox");
+            Buttons = Content.Load<Texture2D>("Buttons");
+            MenuBackground = Content.Load<Texture2D>("MenuBackground");
             ScoreBackground = new Texture2D[4];
-            ScoreBackground[0]= Content.Load<Texture2D>("ScoreBackground0") as Texture2D;
-            ScoreBackground[1] = Content.Load<Texture2D>("ScoreBackground1") as Texture2D;
-            ScoreBackground[2] = Content.Load<Texture2D>("ScoreBackground2") as Texture2D;
-            ScoreBackground[3] = Content.Load<Texture2D>("ScoreBackground3") as Texture2D;
+            ScoreBackground[0]= Content.Load<Texture2D>("ScoreBackground0");
+            ScoreBackground[1] = Content.Load<Texture2D>("ScoreBackground1");
+            ScoreBackground[2] = Content.Load<Texture2D>("ScoreBackground2");
+            ScoreBackground[3] = Content.Load<Texture2D>("ScoreBackground3");
 
-            StatBackground = Content.Load<Texture2D>("StatBackground") as Texture2D;
-            RightAnswerBackground = Content.Load<Texture2D>("RightAnswerBackground") as Texture2D;
-            AwardmentBackGround = Content.Load<Texture2D>("AwardmentsScreen") as Texture2D;
-            HelpAwardmentsBackground = Content.Load<Texture2D>("HelpAwardmentsBackground") as Texture2D;
-            HowToPlayScreen = Content.Load<Texture2D>("HowToPlayScreen") as Texture2D;
-            AllOtherInfo = Content.Load<Texture2D>("AllOtherInfo") as Texture2D;
-            Awardments = Content.Load<Texture2D>("AwardmentTrophies") as Texture2D;
-            AwardmentCursor = Content.Load<Texture2D>("AwardmentCursor") as Texture2D;
-            LevelProgressBars = Content.Load<Texture2D>("LevelProgressBars") as Texture2D;            
-            SquareRootSymbol = Content.Load<Texture2D>("SquareRootSymbol") as Texture2D;
-            RoundStatsBox = Content.Load<Texture2D>("RoundStatsBox") as Texture2D;
-            EndGameStats = Content.Load<Texture2D>("EndGameStats") as Texture2D;
-            StartScreen = Content.Load<Texture2D>("StartScreen") as Texture2D;
-            NetworkScreen = Content.Load<Texture2D>("NetworkScreen") as Texture2D;
-            NetworkScreenSearch = Content.Load<Texture2D>("NetworkScreenSearch") as Texture2D;
-            NetworkScreenLobby = Content.Load<Texture2D>("NetworkScreenLobby") as Texture2D;
-            BuyNow = Content.Load<Texture2D>("BUYNOW") as Texture2D;
-            GameLobby = Content.Load<Texture2D>("GameLobby") as Texture2D;
-            SegoeUIMono = Content.Load<SpriteFont>("SegoeUIMono") as SpriteFont;
-            Pericles = Content.Load<SpriteFont>("Pericles") as SpriteFont;
-            Pericles18 = Content.Load<SpriteFont>("Pericles18") as SpriteFont;
-            Kootenay = Content.Load<SpriteFont>("Kootenay") as SpriteFont;
-            QuartzMS = Content.Load<SpriteFont>("QuartzMS") as SpriteFont;
+            StatBackground = Content.Load<Texture2D>("StatBackground");
+            RightAnswerBackground = Content.Load<Texture2D>("RightAnswerBackground");
+            AwardmentBackGround = Content.Load<Texture2D>("AwardmentsScreen");
+            HelpAwardmentsBackground = Content.Load<Texture2D>("HelpAwardmentsBackground");
+            HowToPlayScreen = Content.Load<Texture2D>("HowToPlayScreen");
+            AllOtherInfo = Content.Load<Texture2D>("AllOtherInfo");
+            Awardments = Content.Load<Texture2D>("AwardmentTrophies");
+            AwardmentCursor = Content.Load<Texture2D>("AwardmentCursor");
+            LevelProgressBars = Content.Load<Texture2D>("LevelProgressBars");            
+            SquareRootSymbol = Content.Load<Texture2D>("SquareRootSymbol");
+            RoundStatsBox = Content.Load<Texture2D>("RoundStatsBox");
+            EndGameStats = Content.Load<Texture2D>("EndGameStats");
+            StartScreen = Content.Load<Texture2D>("StartScreen");
+            NetworkScreen = Content.Load<Texture2D>("NetworkScreen");
+            NetworkScreenSearch = Content.Load<Texture2D>("NetworkScreenSearch");
+            NetworkScreenLobby = Content.Load<Texture2D>("NetworkScreenLobby");
+            BuyNow = Content.Load<Texture2D>("BUYNOW");
+            GameLobby = Content.Load<Texture2D>("GameLobby");
+            SegoeUIMono = Content.Load<SpriteFont>("SegoeUIMono");
+            Pericles = Content.Load<SpriteFont>("Pericles");
+            Pericles18 = Content.Load<SpriteFont>("Pericles18");
+            Kootenay = Content.Load<SpriteFont>("Kootenay");
+            QuartzMS = Content.Load<SpriteFont>("QuartzMS");
             audioEngine = new AudioEngine("Content/AlgebraxAudio.xgs");
             waveBank = new WaveBank(audioEngine, "Content/Wave Bank.xwb");
             soundBank = new SoundBank(audioEngine, "Content/Sound Bank.xsb");
@@ -473,8 +473,7 @@ namespace XboxMathGames
                                 }
                                 foreach (double d in doubStatValues)
                                 {
-                                    double actualNum = (double)d * 100;
-                                    TopScoreEntry curEntry = new TopScoreEntry(player.Gamer.Gamertag, (int)actualNum);
+                                    TopScoreEntry curEntry = new TopScoreEntry(player.Gamer.Gamertag, (int)(d * 100));
                                     mScores.addEntry(index, curEntry, mSyncManager);
                                     index += 1;
                                 }
@@ -530,15 +529,15 @@ namespace XboxMathGames
                 {
                     if (CurrentPad.Buttons.Y == ButtonState.Pressed)
                     {
-                        CollisionManager.CreateNewPhysicsObject(rand.Next(2, 9), rand.Next(2, 9), (float)(rand.NextDouble() * Math.PI * 2), new Vector2((float)rand.Next(100, 1140), (float)rand.Next(100, 620)), Pericles);
+                        CollisionManager.CreateNewPhysicsObject(rand.Next(2, 9), rand.Next(2, 9), (float)(rand.NextDouble() * Math.PI * 2), new Vector2(rand.Next(100, 1140), rand.Next(100, 620)), Pericles);
                         if (rand.Next(0, 100) == 5)
                         {
-                            CollisionManager.CreateNewPhysicsObject(rand.Next(10, 20), rand.Next(50, 100), (float)(rand.NextDouble() * Math.PI * 2), new Vector2((float)rand.Next(100, 1140), (float)rand.Next(100, 620)), Pericles);
+                            CollisionManager.CreateNewPhysicsObject(rand.Next(10, 20), rand.Next(50, 100), (float)(rand.NextDouble() * Math.PI * 2), new Vector2(rand.Next(100, 1140), rand.Next(100, 620)), Pericles);
                         }
                     }
                     if (CurrentPad.Buttons.X == ButtonState.Pressed && OldPad.Buttons.X == ButtonState.Released)
                     {
-                        CollisionManager.CreateNewPhysicsObject(rand.Next(250, 300), rand.Next(50, 100), (float)(rand.NextDouble() * Math.PI * 2), new Vector2((float)rand.Next(100, 1140), (float)rand.Next(100, 620)), Pericles);
+                        CollisionManager.CreateNewPhysicsObject(rand.Next(250, 300), rand.Next(50, 100), (float)(rand.NextDouble() * Math.PI * 2), new Vector2(rand.Next(100, 1140), rand.Next(100, 620)), Pericles);
                     }
                 }
 

@@ -69,7 +69,7 @@ namespace XboxMathGames
                     }
                     else
                     {
-                        spriteBatch.DrawString(mathGame.Pericles, Math.Round((decimal)p.Stats.QuestionsCorrect / (decimal)p.Stats.QuestionsAnswered * 100, 2).ToString(), new Vector2(Initial_x, y), Color.Black);
+                        spriteBatch.DrawString(mathGame.Pericles, Math.Round((decimal)p.Stats.QuestionsCorrect / p.Stats.QuestionsAnswered * 100, 2).ToString(), new Vector2(Initial_x, y), Color.Black);
                     }
                     y += d_y;
                     spriteBatch.DrawString(mathGame.Pericles, Math.Round((decimal)(p.Stats.AverageAnswerTime / 1000.0), 2).ToString(), new Vector2(Initial_x, y), Color.Black);

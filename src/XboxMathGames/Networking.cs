@@ -612,7 +612,7 @@ namespace XboxMathGames
                 if (mathGame.OldPad.Buttons.Back == ButtonState.Pressed)
                 {
                     mathGame.gameState = GameState.Menu;
-                    mathGame.mSyncManager.start((SignedInGamer)(Gamer)mathGame.playScreen.players[0].Gamer, mathGame.mScores);
+                    mathGame.mSyncManager.start((SignedInGamer)mathGame.playScreen.players[0].Gamer, mathGame.mScores);
                     ScoreSyncStopped = true;
                     if (networkSession != null)
                     {

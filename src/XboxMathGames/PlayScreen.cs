@@ -825,7 +825,7 @@ namespace XboxMathGames
 					// x^2 +- !(x*x) +- x = ?
 					case 5:
 						int one5 = rand.Next(6, 15);
-						int two5 = (int)System.Math.Pow((double)(rand.Next(7, 15)), 2);
+						int two5 = (int)System.Math.Pow(rand.Next(7, 15), 2);
 						int thr5 = rand.Next(31, 89);
 						int opti5 = rand.Next(0, 2);
 						int oper5 = rand.Next(0, 2);
@@ -837,13 +837,13 @@ namespace XboxMathGames
 							case 0:
 								if (oper5 == 0)
 								{
-									answer = (float)(one5 * one5 + System.Math.Sqrt((double)two5) + thr5);
+									answer = (float)(one5 * one5 + System.Math.Sqrt(two5) + thr5);
 									opts5 = "+";
 									oppo5 = "+";
 								}
 								else
 								{
-									answer = (float)(one5 * one5 + System.Math.Sqrt((double)two5) - thr5);
+									answer = (float)(one5 * one5 + System.Math.Sqrt(two5) - thr5);
 									opts5 = "+";
 									oppo5 = "-";
 								}
@@ -853,13 +853,13 @@ namespace XboxMathGames
 							case 1:
 								if (oper5 == 0)
 								{
-									answer = (float)(one5 * one5 - System.Math.Sqrt((double)two5) + thr5);
+									answer = (float)(one5 * one5 - System.Math.Sqrt(two5) + thr5);
 									opts5 = "-";
 									oppo5 = "+";
 								}
 								else
 								{
-									answer = (float)(one5 * one5 - System.Math.Sqrt((double)two5) - thr5);
+									answer = (float)(one5 * one5 - System.Math.Sqrt(two5) - thr5);
 									opts5 = "-";
 									oppo5 = "-";
 								}

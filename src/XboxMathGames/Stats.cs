@@ -86,7 +86,7 @@ namespace XboxMathGames
             else
             {
                 PercentageCorrect = (double)Math.Round((
-                    (decimal)QuestionsCorrect / (decimal)QuestionsAnswered) * 100, 2);
+                    (decimal)QuestionsCorrect / QuestionsAnswered) * 100, 2);
             }
             double temp16000high = 16000 - HighestScore;
             double tempnewhigh = temp16000high / 16000;
