@@ -34,8 +34,7 @@ namespace XboxMathGames
                 areAwardmentsRefreshed = true;
             }
             Cursor.Update(mathGame);
-            GamePadButtons g = mathGame.CurrentPad.Buttons;
-            if (g.B == ButtonState.Released)
+            if (mathGame.CurrentPad.Buttons.B == ButtonState.Released)
             {
                 if (mathGame.OldPad.Buttons.B == ButtonState.Pressed)
                 {

@@ -36,8 +36,7 @@ namespace XboxMathGames
                 isSkillRefreshed = true;
                 mathGame.awardmentScreen.areAwardmentsRefreshed = false;
             }
-            GamePadButtons g = mathGame.CurrentPad.Buttons;
-            if (g.B == ButtonState.Released)
+            if (mathGame.CurrentPad.Buttons.B == ButtonState.Released)
             {
                 if (mathGame.OldPad.Buttons.B == ButtonState.Pressed)
                 {

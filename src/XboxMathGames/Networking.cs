@@ -496,8 +496,7 @@ namespace XboxMathGames
         private void ReadPlayerInputs(ref Player player, PlayerIndex playerIndex, MathGame mathGame)
         {
             GamePadState gamepadState = GamePad.GetState(playerIndex);
-            int choice;
-            choice = 4;
+            int choice = 4;
             if (player.hasAnswered == false)
             {
                 choice = 4;

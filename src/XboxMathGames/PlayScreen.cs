@@ -668,16 +668,14 @@ namespace XboxMathGames
 						int one2 = rand.Next(5, 13);
 						int two2 = rand.Next(5, 13);
 						answer = one2 * two2;
-						string opts2 = "*";
-						question = one2.ToString() + " " + opts2 + " " + two2.ToString() + " = ?";
+						question = one2.ToString() + " * " + two2.ToString() + " = ?";
 						break;
 					// x/x = ?
 					case 3:
 						int two3 = rand.Next(5, 11);
 						int one3 = two3 * rand.Next(5, 16);
 						answer = one3 / two3;
-						string opts3 = "/";
-						question = one3.ToString() + " " + opts3 + " " + two3.ToString() + " = ?";
+						question = one3.ToString() + " / " + two3.ToString() + " = ?";
 						break;
 					// (x +- x) * x = ?
 					case 4:
@@ -871,8 +869,7 @@ namespace XboxMathGames
 								break;
 						}
 						question = one5.ToString() + "^2 " + opts5 + "  " + two5.ToString() + oppo5 + " " + thr5.ToString() + " = ?";
-						string temp5 = one5.ToString() + "^2 " + opts5 + " ";
-						SquareRootPosition = new Vector2(mathGame.SegoeUIMono.MeasureString(temp5).X + 315, 247);
+						SquareRootPosition = new Vector2(mathGame.SegoeUIMono.MeasureString(one5.ToString() + "^2 " + opts5 + " ").X + 315, 247);
 						break;
 				}
 			}
