@@ -410,7 +410,7 @@ namespace XboxMathGames
             {
                 if (networker.networkState != NetworkState.Play && networker.networkState != NetworkState.Off)
                 {
-                    if (gameState != GameState.Menu || (gameState == GameState.Menu && menuScreen.Mode != default(MenuMode)))
+                    if (gameState != GameState.Menu || (gameState == GameState.Menu && menuScreen.Mode != MenuMode.Main))
                     {
                         if (CurrentPad.Buttons.B == ButtonState.Released && OldPad.Buttons.B == ButtonState.Pressed)
                         {

@@ -72,27 +72,27 @@ namespace XboxMathGames
             else if (Choice == -1)
                 Choice = Buttons[(int)Mode].Length - 1;
             //Change Mode via B press
-            switch ((int)Mode)
+            switch (Mode)
             {
-                case 1:
+                case MenuMode.Play:
                     if (mathGame.CurrentPad.Buttons.B == ButtonState.Released && mathGame.OldPad.Buttons.B == ButtonState.Pressed)
                         Mode = MenuMode.Main;
                     break;
-                case 2:
+                case MenuMode.Local:
                     if (mathGame.CurrentPad.Buttons.B == ButtonState.Released && mathGame.OldPad.Buttons.B == ButtonState.Pressed)
                         Mode = MenuMode.Play;
                     break;
-                case 3:
+                case MenuMode.Network:
                     if (mathGame.CurrentPad.Buttons.B == ButtonState.Released && mathGame.OldPad.Buttons.B == ButtonState.Pressed)
                     {
                         Mode = MenuMode.Play; //As if they pressed back to deselect all players
                     }
                     break;
-                case 4:
+                case MenuMode.Progress:
                     if (mathGame.CurrentPad.Buttons.B == ButtonState.Released && mathGame.OldPad.Buttons.B == ButtonState.Pressed)
                         Mode = MenuMode.Main;
                     break;
-                case 5:
+                case MenuMode.Help:
                     if (mathGame.CurrentPad.Buttons.B == ButtonState.Released && mathGame.OldPad.Buttons.B == ButtonState.Pressed)
                         Mode = MenuMode.Main;
                     break;
