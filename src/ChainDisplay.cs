@@ -8,8 +8,8 @@ namespace XboxMathGames
         public Rectangle[] horizontalSource = new Rectangle[4];
         public Rectangle[] verticalSource = new Rectangle[4];
         public Rectangle[,] chainLocation = new Rectangle[4, 11];
-        public int p = 926;
-        public int q = 469;
+        public int rightOffset = 926;
+        public int lowerOffset = 469;
 
         public ChainDisplay()
         {
@@ -26,32 +26,32 @@ namespace XboxMathGames
             #endregion
             for (int i = 0; i < 4; i++)
             {
-                int n = 0, r = 0;
+                int offsetX = 0, offsetY = 0;
                 switch (i)
                 {
                     case 1: //I
-                        n = p;
-                        r = 0;
+                        offsetX = rightOffset;
+                        offsetY = 0;
                         break;
                     case 2: //II
-                        n = 0;
-                        r = q;
+                        offsetX = 0;
+                        offsetY = lowerOffset;
                         break;
                     case 3: //III
-                        n = p;
-                        r = q;
+                        offsetX = rightOffset;
+                        offsetY = lowerOffset;
                         break;
                 }
-                chainLocation[i, 1] = new Rectangle(55 + n, 43 + r, 75, 10);
-                chainLocation[i, 2] = new Rectangle(133 + n, 43 + r, 75, 10);
-                chainLocation[i, 3] = new Rectangle(211 + n, 43 + r, 75, 10);
-                chainLocation[i, 4] = new Rectangle(289 + n, 43 + r, 10, 75);
-                chainLocation[i, 5] = new Rectangle(289 + n, 120 + r, 10, 75);
-                chainLocation[i, 6] = new Rectangle(224 + n, 198 + r, 75, 10);
-                chainLocation[i, 7] = new Rectangle(146 + n, 198 + r, 75, 10);
-                chainLocation[i, 8] = new Rectangle(68 + n, 198 + r, 75, 10);
-                chainLocation[i, 9] = new Rectangle(55 + n, 133 + r, 10, 75);
-                chainLocation[i, 10] = new Rectangle(55 + n, 56 + r, 10, 75);
+                chainLocation[i, 1] = new Rectangle(55 + offsetX, 43 + offsetY, 75, 10);
+                chainLocation[i, 2] = new Rectangle(133 + offsetX, 43 + offsetY, 75, 10);
+                chainLocation[i, 3] = new Rectangle(211 + offsetX, 43 + offsetY, 75, 10);
+                chainLocation[i, 4] = new Rectangle(289 + offsetX, 43 + offsetY, 10, 75);
+                chainLocation[i, 5] = new Rectangle(289 + offsetX, 120 + offsetY, 10, 75);
+                chainLocation[i, 6] = new Rectangle(224 + offsetX, 198 + offsetY, 75, 10);
+                chainLocation[i, 7] = new Rectangle(146 + offsetX, 198 + offsetY, 75, 10);
+                chainLocation[i, 8] = new Rectangle(68 + offsetX, 198 + offsetY, 75, 10);
+                chainLocation[i, 9] = new Rectangle(55 + offsetX, 133 + offsetY, 10, 75);
+                chainLocation[i, 10] = new Rectangle(55 + offsetX, 56 + offsetY, 10, 75);
             }
         }
 
