@@ -528,12 +528,12 @@ namespace XboxMathGames
                                     if (Active)
                                     {
                                         Active = false;
-                                        mathGame.cue.Pause();
+                                        mathGame.music.Pause();
                                     }
                                     else
                                     {
                                         Active = true;
-                                        mathGame.cue.Resume();
+                                        mathGame.music.Resume();
                                     }
                                 }
                                 break;

@@ -98,7 +98,7 @@ namespace XboxMathGames
             else
             //If the developer is playing, show secret statistics
                 spriteBatch.Draw(mathGame.ScoreBackground[1], new Vector2(0), Color.White);
-            float rankIndiciatorPos = 317, gamertagPos = 485, scorePos = 965;
+            float rankIndicatorPos = 317, gamertagPos = 485, scorePos = 965;
             int heightMod = 153;
             int heightModifier = 50;
             foreach (TopScoreEntry entry in page) //Draws the current page of the high score table
@@ -125,7 +125,7 @@ namespace XboxMathGames
                     }
                     else
                     {
-                        spriteBatch.DrawString(mathGame.Pericles, entry.RankAtLastPageFill.ToString(), new Vector2(rankIndiciatorPos, heightMod), Color.Black);
+                        spriteBatch.DrawString(mathGame.Pericles, entry.RankAtLastPageFill.ToString(), new Vector2(rankIndicatorPos, heightMod), Color.Black);
                         spriteBatch.DrawString(mathGame.Pericles, entry.Gamertag.ToString(), new Vector2(gamertagPos, heightMod), Color.Black);
                         spriteBatch.DrawString(mathGame.Pericles, entry.Score.ToString(), new Vector2(scorePos - scoreTextLength, heightMod), Color.Black);
                     }

@@ -81,10 +81,10 @@ namespace XboxMathGames
         public AudioEngine audioEngine;
         public WaveBank waveBank;
         public SoundBank soundBank;
-        public Cue cue;
+        public Cue music;
         public Cue collisionsound;
         public Cue scoreSound;
-        public bool cueBool = true;
+        public bool needsMusicStart = true;
 
         Random rand;
 
@@ -374,7 +374,7 @@ namespace XboxMathGames
             waveBank = new WaveBank(audioEngine, "Content/Wave Bank.xwb");
             soundBank = new SoundBank(audioEngine, "Content/Sound Bank.xsb");
 
-            cue = soundBank.GetCue("GameMusi");
+            music = soundBank.GetCue("GameMusi");
             collisionsound = soundBank.GetCue("MenuBack");
             scoreSound = soundBank.GetCue("ScoreSound");
 
@@ -439,10 +439,10 @@ namespace XboxMathGames
             if (gameState == GameState.Menu)
             {
                 menuScreen.Update(this);
-                if (cueBool == true)
+                if (needsMusicStart == true)
                 {
-                    cue.Play();
-                    cueBool = false;
+                    music.Play();
+                    needsMusicStart = false;
                 }
 
                 if(!SecretsUpdated)

@@ -105,10 +105,10 @@ namespace XboxMathGames
             PhysicsObjects.Add(new PhysicsObject(new_mass, new_speed, new_direction, new_position, new_font));
             PhysicsObjectCount--;
 
-            float new_time = 100 - (float)(((a_momentum + b_momentum) / new_momentum) * 100);
+            float new_pitch = 100 - (float)(((a_momentum + b_momentum) / new_momentum) * 100);
 
             mathGame.collisionsound = mathGame.soundBank.GetCue("Collision");
-            mathGame.collisionsound.SetVariable("Pitch", new_time);
+            mathGame.collisionsound.SetVariable("Pitch", new_pitch);
 
             mathGame.collisionsound.Play();
          

@@ -69,9 +69,9 @@ namespace XboxMathGames
 
                 for (int a = 0; a < playScreen.playersCount; a++)
                 {
-                    int number = scoresList.IndexOf(playScreen.players[a].Score);
+                    int rank = scoresList.IndexOf(playScreen.players[a].Score);
                     //tied players share a rank but each stands in a place of their own
-                    int place = number;
+                    int place = rank;
                     for (int b = 0; b < a; b++)
                     {
                         if (playScreen.players[b].Score == playScreen.players[a].Score) place++;
@@ -81,22 +81,22 @@ namespace XboxMathGames
                     {
                         playScreen.players[a].avatarRenderer.View = Matrix.CreateLookAt(new Vector3(1.5f - ((place+1) * 0.6f), 0.3f, 3.5f), new Vector3(1.5f - ((place + 1) * 0.6f), 0.3f, 0.0f), Vector3.Up);
 
-                        if (number == 0)
+                        if (rank == 0)
                         {
                             playScreen.players[a].avatarAnimation = new AvatarAnimation(AvatarAnimationPreset.Celebrate);
                         }
 
-                        if (number == 1)
+                        if (rank == 1)
                         {
                             playScreen.players[a].avatarAnimation = new AvatarAnimation(AvatarAnimationPreset.Clap);
                         }
 
-                        if (number == 2)
+                        if (rank == 2)
                         {
                             playScreen.players[a].avatarAnimation = new AvatarAnimation(AvatarAnimationPreset.MaleSurprised);
                         }
 
-                        if (number == 3)
+                        if (rank == 3)
                         {
                             playScreen.players[a].avatarAnimation = new AvatarAnimation(AvatarAnimationPreset.MaleIdleShiftWeight);
                         }

@@ -19,7 +19,7 @@ namespace XboxMathGames
 
         public PacketReader packetReader = new PacketReader();
         public PacketWriter packetWriter = new PacketWriter();
-        private int temp = 1;
+        private int nextPlayerID = 1;
         bool ScoreSyncStopped = false;
         bool begin = false;
         int delay = 0;
@@ -678,7 +678,7 @@ namespace XboxMathGames
 
         protected void HandleLobbyInput(MathGame mathGame)
         {
-            temp = 1;
+            nextPlayerID = 1;
 
             bool playerReady = false;
 
@@ -710,10 +710,10 @@ namespace XboxMathGames
                         }
                         else
                         {
-                            playerInfo.ID = temp;
+                            playerInfo.ID = nextPlayerID;
 
-                            playerInfo.Initialise(temp);
-                            temp++;
+                            playerInfo.Initialise(nextPlayerID);
+                            nextPlayerID++;
                         }
 
                         gamer.Tag = playerInfo;
