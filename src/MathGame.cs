@@ -549,7 +549,8 @@ namespace XboxMathGames
             {
                 for (PlayerIndex index = PlayerIndex.One; index <= PlayerIndex.Four; index++)
                 {
-                    if (GamePad.GetState(index).Buttons.Start == ButtonState.Pressed && OldFrontPads[(int)index].Buttons.Start == ButtonState.Released)
+                    GamePadState frontPad = GamePad.GetState(index);
+                    if (frontPad.Buttons.Start == ButtonState.Pressed && OldFrontPads[(int)index].Buttons.Start == ButtonState.Released)
                     {
                         if (playScreen.IdFromController(index) != 4)
                         {
@@ -561,7 +562,7 @@ namespace XboxMathGames
                             Guide.ShowSignIn(0x1, false);
                         }
                     }
-                    OldFrontPads[(int)index] = GamePad.GetState(index);
+                    OldFrontPads[(int)index] = frontPad;
                 }
             }
             #endregion
